@@ -3,6 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
 
+// Windows Forms under Mono draws from one thread at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GarbeRex.Tests
 {
 	public class StartTests
@@ -18,7 +21,7 @@ namespace GarbeRex.Tests
 			idle = delegate
 			{
 				Application.Idle -= idle;
-				GarbeRex form = (GarbeRex)Application.OpenForms[0];
+				GarbeRex form = (GarbeRex)Application.OpenForms[Application.OpenForms.Count - 1];
 				texts = new string[] { form.Text, form.btnOpenFileDlg.Text, form.btImport.Text, form.Label1.Text };
 				icon = form.Icon.Size;
 				back = form.BackColor;
