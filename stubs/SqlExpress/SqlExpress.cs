@@ -201,20 +201,19 @@ namespace SqlExpress
 					text.Write(m, position, length);
 					position += length;
 				}
+				else if (BitConverter.ToInt64(m, position) == -1)
+				{
+					position += 8;
+					return DBNull.Value;
+				}
 				else
 				{
-					// PLP: total length (all FF for NULL), chunks, then a zero chunk length.
-					bool isNull = BitConverter.ToInt64(m, position) == -1;
-					for (position += 8; !isNull && (length = BitConverter.ToInt32(m, position)) != 0; position += length)
+					// PLP: the total length, then chunks of a 4-byte length and data, ending with a zero length.
+					for (position += 8; (length = BitConverter.ToInt32(m, position)) != 0; position += 4 + length)
 					{
-						position += 4;
-						text.Write(m, position, length);
+						text.Write(m, position + 4, length);
 					}
-					position += isNull ? 0 : 4;
-					if (isNull)
-					{
-						return DBNull.Value;
-					}
+					position += 4;
 				}
 				return Encoding.Unicode.GetString(text.ToArray());
 			}
