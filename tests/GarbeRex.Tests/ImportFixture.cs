@@ -39,7 +39,7 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 
 		private Process server;
 		internal string SourcePath;
-		internal string ReadError;
+		internal List<string> MessageBoxTexts = new List<string>();
 		internal GarbeRex Form;
 
 		public ImportFixture()
@@ -73,7 +73,7 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 						Application.Idle -= idle;
 						foreach (FieldInfo field in form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
 						{
-							this.ReadError = this.ReadError ?? field.GetValue(form) as string;
+							this.MessageBoxTexts.Add(field.GetValue(form) as string);
 						}
 						form.BeginInvoke(new MethodInvoker(form.Close));
 						break;

@@ -21,7 +21,7 @@ namespace GarbeRex.Tests
 		[Fact]
 		public void AMissingSourceFileShowsTheReadError()
 		{
-			Assert.Equal("Reading ValdatiaXP database error! ", this.fixture.ReadError);
+			Assert.Contains("Reading ValdatiaXP database error! ", this.fixture.MessageBoxTexts);
 		}
 
 		[Fact]
