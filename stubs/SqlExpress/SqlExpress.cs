@@ -77,12 +77,9 @@ namespace SqlExpress
 					}
 					else if (type == 0x10)
 					{
-						// LOGIN7: any login is taken.
-						byte[] name = Encoding.Unicode.GetBytes("SQLEXPRESS");
-						w.Write((byte)0xAD);
-						w.Write((ushort)(10 + name.Length));
-						w.Write(new byte[] { 1, 0x74, 0, 0, 4, (byte)(name.Length / 2) });
-						w.Write(name);
+						// LOGIN7: any login is taken. LOGINACK's length counts the ten UTF-16 characters of its name.
+						w.Write(new byte[] { 0xAD, 10 + 2 * 10, 0, 1, 0x74, 0, 0, 4 });
+						WriteName(w, "SQLEXPRESS");
 						w.Write(new byte[] { 0x0F, 0, 0x07, 0xD0, 0xE3, 8, 0, 7, 5, 9, 4, 0xD0, 0, 0x34, 0 });
 						Done(w, 0, 0, 0);
 					}
@@ -297,7 +294,6 @@ namespace SqlExpress
 				}
 				catch (Exception e)
 				{
-					w.Seek(0, SeekOrigin.Begin);
 					w.BaseStream.SetLength(0);
 					byte[] text = Encoding.Unicode.GetBytes(e.Message);
 					w.Write((byte)0xAA);
@@ -344,21 +340,23 @@ namespace SqlExpress
 				w.Write((byte)0xD1);
 				for (int i = 0; i < kinds.Length; i++)
 				{
-					if (kinds[i] != 0xE7)
+					if (row[i] == DBNull.Value && kinds[i] == 0xE7)
 					{
-						w.Write((byte)(row[i] == DBNull.Value ? 0 : 8));
-						if (row[i] != DBNull.Value && kinds[i] == 0x26)
-						{
-							w.Write(Convert.ToInt64(row[i]));
-						}
-						else if (row[i] != DBNull.Value)
-						{
-							w.Write(Convert.ToDouble(row[i]));
-						}
+						w.Write(-1L);
 					}
 					else if (row[i] == DBNull.Value)
 					{
-						w.Write(-1L);
+						w.Write((byte)0);
+					}
+					else if (kinds[i] == 0x26)
+					{
+						w.Write((byte)8);
+						w.Write(Convert.ToInt64(row[i]));
+					}
+					else if (kinds[i] == 0x6D)
+					{
+						w.Write((byte)8);
+						w.Write(Convert.ToDouble(row[i]));
 					}
 					else
 					{
