@@ -87,9 +87,13 @@ namespace GarbeRex
 			}
 			catch (Exception)
 			{
-				// After this message the import calls below still run against whatever tables were
-				// filled before the failure.
+				// Nothing is imported after this message, so the target tables stay as they were.
 				Interaction.MsgBox("Reading ValdatiaXP database error! ");
+				return;
+			}
+			finally
+			{
+				connection.Close();
 			}
 			this.ImportSupplierTb();
 			this.ImportProductGroupTb();
@@ -318,7 +322,7 @@ namespace GarbeRex
 						builder.Append("INSERT INTO s_productGroup (idx,groupName)");
 						builder.Append("VALUES (@idx, @groupName)");
 						cmd.CommandText = builder.ToString();
-						this.pBar1.Maximum = this.valdatiaDS.Tables["Gruop"].Rows.Count;
+						this.pBar1.Maximum = (this.valdatiaDS.Tables["Gruop"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Gruop"].Rows.Count;
 						this.pBar1.Value = 1;
 						foreach (DataRow row in this.valdatiaDS.Tables["Gruop"].Rows)
 						{
@@ -338,6 +342,8 @@ namespace GarbeRex
 					catch
 					{
 						this.lbInfo.Text = "Oooop!!! Error Import Group Table";
+						Interaction.MsgBox(this.lbInfo.Text);
+						return;
 					}
 				}
 			}
@@ -366,7 +372,7 @@ namespace GarbeRex
 					builder.Append("@supStreet,@supSubDistrict,@supProvince,@supZip,");
 					builder.Append("@supTel,@supFax,@supURL,@supEmail,@supTax,@supNotActive)");
 					cmd.CommandText = builder.ToString();
-					this.pBar1.Maximum = this.valdatiaDS.Tables["COMPANY"].Rows.Count;
+					this.pBar1.Maximum = (this.valdatiaDS.Tables["COMPANY"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["COMPANY"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["COMPANY"].Rows)
 					{
@@ -406,7 +412,7 @@ namespace GarbeRex
 					builder2.Append("contactName,contactLastName,contactNickName,contactMobile)");
 					builder2.Append("VALUES (@contactSupID,@contactDept,");
 					builder2.Append("@contactName,@contactLastName,@contactNickName,@contactMobile)");
-					this.pBar1.Maximum = this.valdatiaDS.Tables["COMPANY"].Rows.Count;
+					this.pBar1.Maximum = (this.valdatiaDS.Tables["COMPANY"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["COMPANY"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (DataRow row2 in this.valdatiaDS.Tables["COMPANY"].Rows)
 					{
@@ -470,7 +476,7 @@ namespace GarbeRex
 					year = now.Year;
 					cmd.CommandText = builder.ToString();
 					ArrayList list = new ArrayList();
-					this.pBar1.Maximum = this.valdatiaDS.Tables["Move"].Rows.Count;
+					this.pBar1.Maximum = (this.valdatiaDS.Tables["Move"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Move"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["Move"].Rows)
 					{
@@ -509,7 +515,7 @@ namespace GarbeRex
 					builder2.Append("paymentDate,paymentTotal,consignment,refNo,dueDate)");
 					builder2.Append("VALUES (@receiveID,@supID,@receiveDate,");
 					builder2.Append("@paymentDate,@paymentTotal,@consignment,@refNo,@dueDate)");
-					this.pBar1.Maximum = this.valdatiaDS.Tables["Move"].Rows.Count;
+					this.pBar1.Maximum = (this.valdatiaDS.Tables["Move"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Move"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (object obj2 in list)
 					{
@@ -550,7 +556,7 @@ namespace GarbeRex
 					builder.Append("INSERT INTO s_productUnit (unitName)");
 					builder.Append("VALUES (@unitName)");
 					cmd.CommandText = builder.ToString();
-					this.pBar1.Maximum = this.valdatiaDS.Tables["Unit"].Rows.Count;
+					this.pBar1.Maximum = (this.valdatiaDS.Tables["Unit"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Unit"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["Unit"].Rows)
 					{

@@ -25,6 +25,11 @@ namespace System.Data.OleDb
 		{
 			this.Connection.Open();
 		}
+
+		public void Close()
+		{
+			this.Connection.Close();
+		}
 	}
 
 	public class OleDbCommand : IDisposable

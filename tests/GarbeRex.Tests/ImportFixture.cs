@@ -11,7 +11,7 @@ namespace GarbeRex.Tests
 {
 	/// <summary>
 	/// Makes a small source file, starts the SQL Server stand-in as the README does on a fresh DRGSTRPRO,
-	/// then clicks import once on a missing file and once on the source file.
+	/// then clicks import once on the source file and once on a missing file.
 	/// </summary>
 	public class ImportFixture : IDisposable
 	{
@@ -21,7 +21,7 @@ CREATE TABLE Product (CodeProduct text, NameProduct text, unit text, MaxStock in
 INSERT INTO Product VALUES ('000123', 'Aspirin', 'box', 100, 20, 7, 5, 4.5, 4, 3.5, NULL, '1234567890123456789012345'),
 	('000045', 'Gauze', NULL, 10, 2, NULL, 1, 1, 1, 1, 1, '885'), ('A-1', 'Not numeric', 'box', NULL, NULL, 7, 1, 1, 1, 1, 1, '');
 CREATE TABLE Gruop (G_id1 integer, G_name text);
-INSERT INTO Gruop VALUES (7, 'Pain relief and fever, for adults and for children over twelve'), (0, 'None');
+INSERT INTO Gruop VALUES (7, 'Pain relief and fever, for adults and for children over twelve'), (0, 'None'), (NULL, 'No id');
 CREATE TABLE COMPANY (Co_id text, Co_title text, Co_name text, Co_add1 text, Co_add2 text, Co_tel text, Co_fax text,
 	Co_web text, Co_mail text, Co_sname text, Co_stel text);
 INSERT INTO COMPANY VALUES ('00250', 'Siam ', 'Pharmaceutical Wholesale and Distribution Company Limited', '1 Road', 'Bangkok',
@@ -70,7 +70,6 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 				{
 					if (!(form is GarbeRex))
 					{
-						Application.Idle -= idle;
 						foreach (FieldInfo field in form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
 						{
 							this.MessageBoxTexts.Add(field.GetValue(form) as string);
@@ -81,15 +80,8 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 				}
 			};
 			Application.Idle += idle;
-			try
-			{
-				this.Import(Path.Combine(folder, "missing.mdb"));
-			}
-			catch (NullReferenceException)
-			{
-				// The imports still run after the read error, and the first one finds no COMPANY table.
-			}
 			this.Form = this.Import(this.SourcePath);
+			this.Import(Path.Combine(folder, "missing.mdb"));
 		}
 
 		internal GarbeRex Import(string path)

@@ -19,9 +19,10 @@ namespace GarbeRex.Tests
 		}
 
 		[Fact]
-		public void AMissingSourceFileShowsTheReadError()
+		public void AMissingSourceFileShowsTheReadErrorAndImportsNothing()
 		{
 			Assert.Contains("Reading ValdatiaXP database error! ", this.fixture.MessageBoxTexts);
+			Assert.Equal(3, ImportFixture.Rows("select supID from tb_supplier").Length);
 		}
 
 		[Fact]
@@ -33,8 +34,9 @@ namespace GarbeRex.Tests
 		}
 
 		[Fact]
-		public void ProductGroups()
+		public void ProductGroupsAndTheErrorOfAGroupWithNoId()
 		{
+			Assert.Contains("Oooop!!! Error Import Group Table", this.fixture.MessageBoxTexts);
 			Assert.Equal(new string[] { "000|", "007|Pain relief and fever, for adults and for children" }, ImportFixture.Rows("select idx, groupName from s_productGroup order by idx"));
 		}
 
