@@ -49,38 +49,38 @@ namespace GarbeRex
 			this.lbInfo.Text = "Please waiting..Importing !!!";
 			// Each query fills a DataSet table of the same name, and the import methods look
 			// tables up by those names.
-			string selectCommand = "SELECT * FROM Product ORDER BY CodeProduct ASC";
-			string str2 = "SELECT * FROM Gruop";
-			string str3 = "select * from COMPANY";
-			string str4 = "select * from Move";
+			string productQuery = "SELECT * FROM Product ORDER BY CodeProduct ASC";
+			string groupQuery = "SELECT * FROM Gruop";
+			string companyQuery = "select * from COMPANY";
+			string moveQuery = "select * from Move";
 			// Only units with qty above 1 are read, because ImportPosUnitTb already writes one
 			// unit-1 row per product from the Product table.
-			string str5 = "select * from PosUnit where qty > 1 ORDER BY codeP ASC";
-			string str6 = "select * from Unit";
+			string posUnitQuery = "select * from PosUnit where qty > 1 ORDER BY codeP ASC";
+			string unitQuery = "select * from Unit";
 			OleDbConnection connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.txtCSVFilePath.Text + ";Jet OLEDB:Database Password=YOUR_DB_PASSWORD");
 			this.valdatiaDS = new DataSet();
 			try
 			{
 				connection.Open();
-				using (OleDbCommand command = new OleDbCommand(selectCommand, connection))
+				using (OleDbCommand command = new OleDbCommand(productQuery, connection))
 				{
 					using (OleDbDataAdapter adapter = new OleDbDataAdapter(command))
 					{
 						// The same adapter is reused by swapping CommandText before each Fill, so
 						// the query and the table name passed to Fill must change together.
 						adapter.Fill(this.valdatiaDS, "Product");
-						adapter.SelectCommand.CommandText = str2;
+						adapter.SelectCommand.CommandText = groupQuery;
 						adapter.Fill(this.valdatiaDS, "Gruop");
-						adapter.SelectCommand.CommandText = str3;
+						adapter.SelectCommand.CommandText = companyQuery;
 						adapter.Fill(this.valdatiaDS, "COMPANY");
-						adapter.SelectCommand.CommandText = str4;
+						adapter.SelectCommand.CommandText = moveQuery;
 						adapter.Fill(this.valdatiaDS, "Move");
 						// Computed column summed per supplier in ImportInventoryTb for
 						// paymentTotal. For example, SumQty1 10 and CostNet 2.5 give 25.
 						this.valdatiaDS.Tables["Move"].Columns.Add(new DataColumn("Value", typeof(double), "SumQty1 * CostNet"));
-						adapter.SelectCommand.CommandText = str5;
+						adapter.SelectCommand.CommandText = posUnitQuery;
 						adapter.Fill(this.valdatiaDS, "PosUnit");
-						adapter.SelectCommand.CommandText = str6;
+						adapter.SelectCommand.CommandText = unitQuery;
 						adapter.Fill(this.valdatiaDS, "Unit");
 					}
 				}
