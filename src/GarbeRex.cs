@@ -127,7 +127,7 @@ namespace GarbeRex
 					this.pBar1.Maximum = this.valdatiaDS.Tables["Product"].Rows.Count;
 					this.pBar1.Value = 1;
 					cmd.CommandText = builder.ToString();
-					string str = string.Empty;
+					string groupIdx = string.Empty;
 					foreach (DataRow row in this.valdatiaDS.Tables["Product"].Rows)
 					{
 						cmd.Parameters.Clear();
@@ -161,13 +161,13 @@ namespace GarbeRex
 							// ImportProductGroupTb does not delete.
 							if (row["IDGroupPro1"] == DBNull.Value)
 							{
-								str = "000";
+								groupIdx = "000";
 							}
 							else
 							{
-								str = string.Format("{0:000}", Convert.ToInt32(row["IDGroupPro1"]));
+								groupIdx = string.Format("{0:000}", Convert.ToInt32(row["IDGroupPro1"]));
 							}
-							cmd.Parameters.AddWithValue("@groupIDX", str);
+							cmd.Parameters.AddWithValue("@groupIDX", groupIdx);
 							cmd.Parameters.AddWithValue("@note", string.Empty);
 							cmd.ExecuteNonQuery();
 							this.pBar1.PerformStep();
@@ -175,12 +175,12 @@ namespace GarbeRex
 					}
 					cmd.CommandText = "select top 1 productID from tb_product order by productID DESC";
 					// ExecuteScalar returns null on an empty tb_product, and ToString then throws.
-					string str2 = cmd.ExecuteScalar().ToString();
+					string lastNumber = cmd.ExecuteScalar().ToString();
 					// The highest ID "000123" becomes "000124".
-					str2 = string.Format("{0:000000}", Convert.ToInt32(str2) + 1);
+					lastNumber = string.Format("{0:000000}", Convert.ToInt32(lastNumber) + 1);
 					cmd.CommandText = "update tb_autonumber set LastNumber = @lastNumber where NumberType = 'Drug'";
 					cmd.Parameters.Clear();
-					cmd.Parameters.AddWithValue("@lastNumber", str2);
+					cmd.Parameters.AddWithValue("@lastNumber", lastNumber);
 					cmd.ExecuteNonQuery();
 				}
 			}
@@ -257,44 +257,44 @@ namespace GarbeRex
 					// Minimum of 1.
 					this.pBar1.Maximum = (this.valdatiaDS.Tables["PosUnit"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["PosUnit"].Rows.Count;
 					this.pBar1.Value = 1;
-					foreach (DataRow row2 in this.valdatiaDS.Tables["PosUnit"].Rows)
+					foreach (DataRow posUnitRow in this.valdatiaDS.Tables["PosUnit"].Rows)
 					{
 						cmd.Parameters.Clear();
-						if (Information.IsNumeric(row2["codeP"]))
+						if (Information.IsNumeric(posUnitRow["codeP"]))
 						{
-							cmd.Parameters.AddWithValue("@productID", row2["codeP"].ToString());
-							if (row2["textunit"] == DBNull.Value)
+							cmd.Parameters.AddWithValue("@productID", posUnitRow["codeP"].ToString());
+							if (posUnitRow["textunit"] == DBNull.Value)
 							{
-								row2["textunit"] = "แผง";
+								posUnitRow["textunit"] = "แผง";
 							}
-							cmd.Parameters.AddWithValue("@unitNameS", string.Format("{0,-20}", row2["textunit"].ToString()));
-							cmd.Parameters.AddWithValue("@saleBarcode", row2["bacodeunit"].ToString().Substring(0, Math.Min(row2["bacodeunit"].ToString().Length, 20)));
-							cmd.Parameters.AddWithValue("@unitNameX", row2["qty"]);
-							if (row2["amount"] == DBNull.Value)
+							cmd.Parameters.AddWithValue("@unitNameS", string.Format("{0,-20}", posUnitRow["textunit"].ToString()));
+							cmd.Parameters.AddWithValue("@saleBarcode", posUnitRow["bacodeunit"].ToString().Substring(0, Math.Min(posUnitRow["bacodeunit"].ToString().Length, 20)));
+							cmd.Parameters.AddWithValue("@unitNameX", posUnitRow["qty"]);
+							if (posUnitRow["amount"] == DBNull.Value)
 							{
-								row2["amount"] = 0;
+								posUnitRow["amount"] = 0;
 							}
-							if (row2["amount1"] == DBNull.Value)
+							if (posUnitRow["amount1"] == DBNull.Value)
 							{
-								row2["amount1"] = 0;
+								posUnitRow["amount1"] = 0;
 							}
-							if (row2["amount2"] == DBNull.Value)
+							if (posUnitRow["amount2"] == DBNull.Value)
 							{
-								row2["amount2"] = 0;
+								posUnitRow["amount2"] = 0;
 							}
-							if (row2["amount3"] == DBNull.Value)
+							if (posUnitRow["amount3"] == DBNull.Value)
 							{
-								row2["amount3"] = 0;
+								posUnitRow["amount3"] = 0;
 							}
-							if (row2["amount4"] == DBNull.Value)
+							if (posUnitRow["amount4"] == DBNull.Value)
 							{
-								row2["amount4"] = 0;
+								posUnitRow["amount4"] = 0;
 							}
-							cmd.Parameters.AddWithValue("@saleA", Convert.ToDouble(row2["amount"]));
-							cmd.Parameters.AddWithValue("@saleB", Convert.ToDouble(row2["amount1"]));
-							cmd.Parameters.AddWithValue("@saleC", Convert.ToDouble(row2["amount2"]));
-							cmd.Parameters.AddWithValue("@saleD", Convert.ToDouble(row2["amount3"]));
-							cmd.Parameters.AddWithValue("@saleE", Convert.ToDouble(row2["amount4"]));
+							cmd.Parameters.AddWithValue("@saleA", Convert.ToDouble(posUnitRow["amount"]));
+							cmd.Parameters.AddWithValue("@saleB", Convert.ToDouble(posUnitRow["amount1"]));
+							cmd.Parameters.AddWithValue("@saleC", Convert.ToDouble(posUnitRow["amount2"]));
+							cmd.Parameters.AddWithValue("@saleD", Convert.ToDouble(posUnitRow["amount3"]));
+							cmd.Parameters.AddWithValue("@saleE", Convert.ToDouble(posUnitRow["amount4"]));
 							cmd.ExecuteNonQuery();
 							this.pBar1.PerformStep();
 						}
@@ -326,14 +326,14 @@ namespace GarbeRex
 						this.pBar1.Value = 1;
 						foreach (DataRow row in this.valdatiaDS.Tables["Gruop"].Rows)
 						{
-							string str = row["G_name"].ToString();
+							string groupName = row["G_name"].ToString();
 							cmd.Parameters.Clear();
 							// Skips ids of 0 or less, which would otherwise collide with the kept
 							// "000" row.
 							if (Convert.ToInt32(row["G_id1"]) > 0)
 							{
 								cmd.Parameters.AddWithValue("@idx", string.Format("{0:000}", Convert.ToInt32(row["G_id1"])));
-								cmd.Parameters.AddWithValue("@groupName", str.Substring(0, Math.Min(str.Length, 50)));
+								cmd.Parameters.AddWithValue("@groupName", groupName.Substring(0, Math.Min(groupName.Length, 50)));
 								cmd.ExecuteNonQuery();
 								this.pBar1.PerformStep();
 							}
@@ -376,13 +376,13 @@ namespace GarbeRex
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["COMPANY"].Rows)
 					{
-						string str2 = row["Co_title"].ToString() + row["Co_name"].ToString();
-						string str3 = row["Co_add1"].ToString();
-						string str4 = row["Co_add2"].ToString();
-						string str5 = row["Co_tel"].ToString();
-						string str6 = row["Co_fax"].ToString();
-						string str7 = row["Co_web"].ToString();
-						string str8 = row["Co_mail"].ToString();
+						string supName = row["Co_title"].ToString() + row["Co_name"].ToString();
+						string supAddress = row["Co_add1"].ToString();
+						string supStreet = row["Co_add2"].ToString();
+						string supTel = row["Co_tel"].ToString();
+						string supFax = row["Co_fax"].ToString();
+						string supURL = row["Co_web"].ToString();
+						string supEmail = row["Co_mail"].ToString();
 						cmd.Parameters.Clear();
 						// The same Co_id remap to "00100" is repeated in the contact loop and in
 						// ImportInventoryTb. All three must match so supplier, contact and receipt
@@ -392,56 +392,56 @@ namespace GarbeRex
 							row["Co_id"] = "00100";
 						}
 						cmd.Parameters.AddWithValue("@supID", row["Co_id"].ToString());
-						cmd.Parameters.AddWithValue("@supName", str2.Substring(0, Math.Min(str2.Length, 50)));
-						cmd.Parameters.AddWithValue("@supAddress", str3.Substring(0, Math.Min(str3.Length, 50)));
-						cmd.Parameters.AddWithValue("@supStreet", str4.Substring(0, Math.Min(str4.Length, 50)));
+						cmd.Parameters.AddWithValue("@supName", supName.Substring(0, Math.Min(supName.Length, 50)));
+						cmd.Parameters.AddWithValue("@supAddress", supAddress.Substring(0, Math.Min(supAddress.Length, 50)));
+						cmd.Parameters.AddWithValue("@supStreet", supStreet.Substring(0, Math.Min(supStreet.Length, 50)));
 						cmd.Parameters.AddWithValue("@supSubDistrict", string.Empty);
 						cmd.Parameters.AddWithValue("@supProvince", string.Empty);
 						cmd.Parameters.AddWithValue("@supZip", string.Empty);
-						cmd.Parameters.AddWithValue("@supTel", str5.Substring(0, Math.Min(str5.Length, 50)));
-						cmd.Parameters.AddWithValue("@supFax", str6.Substring(0, Math.Min(str6.Length, 50)));
-						cmd.Parameters.AddWithValue("@supURL", str7.Substring(0, Math.Min(str7.Length, 50)));
-						cmd.Parameters.AddWithValue("@supEmail", str8.Substring(0, Math.Min(str8.Length, 50)));
+						cmd.Parameters.AddWithValue("@supTel", supTel.Substring(0, Math.Min(supTel.Length, 50)));
+						cmd.Parameters.AddWithValue("@supFax", supFax.Substring(0, Math.Min(supFax.Length, 50)));
+						cmd.Parameters.AddWithValue("@supURL", supURL.Substring(0, Math.Min(supURL.Length, 50)));
+						cmd.Parameters.AddWithValue("@supEmail", supEmail.Substring(0, Math.Min(supEmail.Length, 50)));
 						cmd.Parameters.AddWithValue("@supTax", string.Empty);
 						cmd.Parameters.AddWithValue("@supNotActive", 0);
 						cmd.ExecuteNonQuery();
 						this.pBar1.PerformStep();
 					}
-					StringBuilder builder2 = new StringBuilder();
-					builder2.Append("INSERT INTO tb_supplierContact (contactSupID,contactDept,");
-					builder2.Append("contactName,contactLastName,contactNickName,contactMobile)");
-					builder2.Append("VALUES (@contactSupID,@contactDept,");
-					builder2.Append("@contactName,@contactLastName,@contactNickName,@contactMobile)");
+					StringBuilder contactBuilder = new StringBuilder();
+					contactBuilder.Append("INSERT INTO tb_supplierContact (contactSupID,contactDept,");
+					contactBuilder.Append("contactName,contactLastName,contactNickName,contactMobile)");
+					contactBuilder.Append("VALUES (@contactSupID,@contactDept,");
+					contactBuilder.Append("@contactName,@contactLastName,@contactNickName,@contactMobile)");
 					this.pBar1.Maximum = (this.valdatiaDS.Tables["COMPANY"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["COMPANY"].Rows.Count;
 					this.pBar1.Value = 1;
-					foreach (DataRow row2 in this.valdatiaDS.Tables["COMPANY"].Rows)
+					foreach (DataRow contactRow in this.valdatiaDS.Tables["COMPANY"].Rows)
 					{
-						string str9 = row2["Co_sname"].ToString();
-						string str10 = row2["Co_stel"].ToString();
+						string contactName = contactRow["Co_sname"].ToString();
+						string contactMobile = contactRow["Co_stel"].ToString();
 						// The contact insert text is set inside the loop because cmd ran the
 						// supplier insert before it.
-						cmd.CommandText = builder2.ToString();
+						cmd.CommandText = contactBuilder.ToString();
 						cmd.Parameters.Clear();
-						if (Convert.ToInt32(row2["Co_id"]) == 0x1869f)
+						if (Convert.ToInt32(contactRow["Co_id"]) == 0x1869f)
 						{
-							row2["Co_id"] = "00100";
+							contactRow["Co_id"] = "00100";
 						}
-						cmd.Parameters.AddWithValue("@contactSupID", row2["Co_id"].ToString());
+						cmd.Parameters.AddWithValue("@contactSupID", contactRow["Co_id"].ToString());
 						cmd.Parameters.AddWithValue("@contactDept", string.Empty);
-						cmd.Parameters.AddWithValue("@contactName", str9.Substring(0, Math.Min(str9.Length, 50)));
+						cmd.Parameters.AddWithValue("@contactName", contactName.Substring(0, Math.Min(contactName.Length, 50)));
 						cmd.Parameters.AddWithValue("@contactLastName", string.Empty);
 						cmd.Parameters.AddWithValue("@contactNickName", string.Empty);
-						cmd.Parameters.AddWithValue("@contactMobile", str10.Substring(0, Math.Min(str10.Length, 20)));
+						cmd.Parameters.AddWithValue("@contactMobile", contactMobile.Substring(0, Math.Min(contactMobile.Length, 20)));
 						cmd.ExecuteNonQuery();
 						this.pBar1.PerformStep();
 					}
 					cmd.CommandText = "select top 1 supID from tb_supplier order by supID DESC";
-					string str11 = cmd.ExecuteScalar().ToString();
+					string lastNumber = cmd.ExecuteScalar().ToString();
 					// "00250" becomes "00251".
-					str11 = string.Format("{0:00000}", Convert.ToInt32(str11) + 1);
+					lastNumber = string.Format("{0:00000}", Convert.ToInt32(lastNumber) + 1);
 					cmd.CommandText = "update tb_autonumber set LastNumber = @lastNumber where NumberType = 'Supp'";
 					cmd.Parameters.Clear();
-					cmd.Parameters.AddWithValue("@lastNumber", str11);
+					cmd.Parameters.AddWithValue("@lastNumber", lastNumber);
 					cmd.ExecuteNonQuery();
 				}
 			}
@@ -469,13 +469,11 @@ namespace GarbeRex
 					builder.Append("dateExpire,qtyReceive,qtyNow,unitPrice,lotNumber)");
 					builder.Append("VALUES (@productID,@receiveID,@orderID,");
 					builder.Append("@dateExpire,@qtyReceive,@qtyNow,@unitPrice,@lotNumber)");
-					int month = 0;
-					int year = 0;
 					DateTime now = DateTime.Now;
-					month = now.Month;
-					year = now.Year;
+					int month = now.Month;
+					int year = now.Year;
 					cmd.CommandText = builder.ToString();
-					ArrayList list = new ArrayList();
+					ArrayList supplierIds = new ArrayList();
 					this.pBar1.Maximum = (this.valdatiaDS.Tables["Move"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Move"].Rows.Count;
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["Move"].Rows)
@@ -497,36 +495,36 @@ namespace GarbeRex
 						this.pBar1.PerformStep();
 						// Collected after the remap, so the receipt loop sees the same supplier
 						// ids that went into receiveID.
-						object value = row["Co_id"];
-						if (!list.Contains(value))
+						object coId = row["Co_id"];
+						if (!supplierIds.Contains(coId))
 						{
-							list.Add(value);
+							supplierIds.Add(coId);
 						}
 					}
-					list.Sort();
+					supplierIds.Sort();
 					cmd.CommandText = "delete from tb_receive";
 					cmd.ExecuteNonQuery();
 					// The 'Recp' counter is set to the current year and month followed by 0x65
 					// padded to four digits.
 					cmd.CommandText = "update tb_autonumber set LastNumber = '" + year + string.Format("{0:00}", month) + string.Format("{0:0000}", 0x65) + "' Where NumberType = 'Recp'";
 					cmd.ExecuteNonQuery();
-					StringBuilder builder2 = new StringBuilder();
-					builder2.Append("INSERT INTO tb_receive (receiveID,supID,receiveDate,");
-					builder2.Append("paymentDate,paymentTotal,consignment,refNo,dueDate)");
-					builder2.Append("VALUES (@receiveID,@supID,@receiveDate,");
-					builder2.Append("@paymentDate,@paymentTotal,@consignment,@refNo,@dueDate)");
+					StringBuilder receiveBuilder = new StringBuilder();
+					receiveBuilder.Append("INSERT INTO tb_receive (receiveID,supID,receiveDate,");
+					receiveBuilder.Append("paymentDate,paymentTotal,consignment,refNo,dueDate)");
+					receiveBuilder.Append("VALUES (@receiveID,@supID,@receiveDate,");
+					receiveBuilder.Append("@paymentDate,@paymentTotal,@consignment,@refNo,@dueDate)");
 					this.pBar1.Maximum = (this.valdatiaDS.Tables["Move"].Rows.Count == 0) ? 1 : this.valdatiaDS.Tables["Move"].Rows.Count;
 					this.pBar1.Value = 1;
-					foreach (object obj2 in list)
+					foreach (object supID in supplierIds)
 					{
-						cmd.CommandText = builder2.ToString();
+						cmd.CommandText = receiveBuilder.ToString();
 						cmd.Parameters.Clear();
-						cmd.Parameters.AddWithValue("@receiveID", year + string.Format("{0:00}", month) + string.Format("{0:0000}", Convert.ToInt32(obj2)));
-						cmd.Parameters.AddWithValue("@supID", obj2.ToString());
+						cmd.Parameters.AddWithValue("@receiveID", year + string.Format("{0:00}", month) + string.Format("{0:0000}", Convert.ToInt32(supID)));
+						cmd.Parameters.AddWithValue("@supID", supID.ToString());
 						cmd.Parameters.AddWithValue("@receiveDate", DateTime.Now);
 						cmd.Parameters.AddWithValue("@paymentDate", DateTime.Now);
 						// Sums the computed Value column over every Move row for this supplier.
-						cmd.Parameters.AddWithValue("@paymentTotal", this.valdatiaDS.Tables["Move"].Compute("sum(Value)", "Co_id = '" + obj2.ToString() + "'"));
+						cmd.Parameters.AddWithValue("@paymentTotal", this.valdatiaDS.Tables["Move"].Compute("sum(Value)", "Co_id = '" + supID.ToString() + "'"));
 						cmd.Parameters.AddWithValue("@consignment", 0);
 						cmd.Parameters.AddWithValue("@refNo", string.Empty);
 						// The due date is always 30 days after the run.
@@ -560,9 +558,9 @@ namespace GarbeRex
 					this.pBar1.Value = 1;
 					foreach (DataRow row in this.valdatiaDS.Tables["Unit"].Rows)
 					{
-						string str = row["textUnit"].ToString();
+						string unitName = row["textUnit"].ToString();
 						cmd.Parameters.Clear();
-						cmd.Parameters.AddWithValue("@unitName", str.Substring(0, Math.Min(str.Length, 20)));
+						cmd.Parameters.AddWithValue("@unitName", unitName.Substring(0, Math.Min(unitName.Length, 20)));
 						cmd.ExecuteNonQuery();
 						this.pBar1.PerformStep();
 					}
