@@ -387,7 +387,7 @@ namespace GarbeRex
 						// The same Co_id remap to "00100" is repeated in the contact loop and in
 						// ImportInventoryTb. All three must match so supplier, contact and receipt
 						// ids line up.
-						if (Convert.ToInt32(row["Co_id"]) == 0x1869f)
+						if (Convert.ToInt32(row["Co_id"]) == 99999)
 						{
 							row["Co_id"] = "00100";
 						}
@@ -422,7 +422,7 @@ namespace GarbeRex
 						// supplier insert before it.
 						cmd.CommandText = contactBuilder.ToString();
 						cmd.Parameters.Clear();
-						if (Convert.ToInt32(contactRow["Co_id"]) == 0x1869f)
+						if (Convert.ToInt32(contactRow["Co_id"]) == 99999)
 						{
 							contactRow["Co_id"] = "00100";
 						}
@@ -480,7 +480,7 @@ namespace GarbeRex
 					{
 						cmd.Parameters.Clear();
 						cmd.Parameters.AddWithValue("@productID", row["Id"].ToString());
-						if (Convert.ToInt32(row["Co_id"]) == 0x1869f)
+						if (Convert.ToInt32(row["Co_id"]) == 99999)
 						{
 							row["Co_id"] = "00100";
 						}
@@ -504,9 +504,9 @@ namespace GarbeRex
 					supplierIds.Sort();
 					cmd.CommandText = "delete from tb_receive";
 					cmd.ExecuteNonQuery();
-					// The 'Recp' counter is set to the current year and month followed by 0x65
+					// The 'Recp' counter is set to the current year and month followed by 101
 					// padded to four digits.
-					cmd.CommandText = "update tb_autonumber set LastNumber = '" + year + string.Format("{0:00}", month) + string.Format("{0:0000}", 0x65) + "' Where NumberType = 'Recp'";
+					cmd.CommandText = "update tb_autonumber set LastNumber = '" + year + string.Format("{0:00}", month) + string.Format("{0:0000}", 101) + "' Where NumberType = 'Recp'";
 					cmd.ExecuteNonQuery();
 					StringBuilder receiveBuilder = new StringBuilder();
 					receiveBuilder.Append("INSERT INTO tb_receive (receiveID,supID,receiveDate,");
@@ -528,7 +528,7 @@ namespace GarbeRex
 						cmd.Parameters.AddWithValue("@consignment", 0);
 						cmd.Parameters.AddWithValue("@refNo", string.Empty);
 						// The due date is always 30 days after the run.
-						cmd.Parameters.AddWithValue("@dueDate", DateTime.Now.AddDays(30.0));
+						cmd.Parameters.AddWithValue("@dueDate", DateTime.Now.AddDays(30));
 						cmd.ExecuteNonQuery();
 						this.pBar1.PerformStep();
 					}
