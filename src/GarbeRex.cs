@@ -21,7 +21,7 @@ namespace GarbeRex
 		private string dir;
 		private IContainer components;
 		internal Label Label3;
-		internal TextBox txtCSVFilePath;
+		internal TextBox txtDbFilePath;
 		internal Button btnOpenFileDlg;
 		internal OpenFileDialog OpenFileDialogMDF;
 		internal Label Label2;
@@ -57,7 +57,7 @@ namespace GarbeRex
 			// unit-1 row per product from the Product table.
 			string posUnitQuery = "select * from PosUnit where qty > 1 ORDER BY codeP ASC";
 			string unitQuery = "select * from Unit";
-			OleDbConnection connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.txtCSVFilePath.Text + ";Jet OLEDB:Database Password=YOUR_DB_PASSWORD");
+			OleDbConnection connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + this.txtDbFilePath.Text + ";Jet OLEDB:Database Password=YOUR_DB_PASSWORD");
 			this.valdatiaDS = new DataSet();
 			try
 			{
@@ -579,7 +579,7 @@ namespace GarbeRex
 				this.OpenFileDialogMDF.InitialDirectory = this.dir;
 				if (this.OpenFileDialogMDF.ShowDialog() == DialogResult.OK)
 				{
-					this.txtCSVFilePath.Text = this.OpenFileDialogMDF.FileName.Trim();
+					this.txtDbFilePath.Text = this.OpenFileDialogMDF.FileName.Trim();
 				}
 			}
 			catch (Exception exception)
@@ -601,7 +601,7 @@ namespace GarbeRex
 		{
 			ComponentResourceManager resources = new ComponentResourceManager(typeof(GarbeRex));
 			this.Label3 = new Label();
-			this.txtCSVFilePath = new TextBox();
+			this.txtDbFilePath = new TextBox();
 			this.btnOpenFileDlg = new Button();
 			this.OpenFileDialogMDF = new OpenFileDialog();
 			this.Label2 = new Label();
@@ -618,13 +618,13 @@ namespace GarbeRex
 			this.Label3.Size = new Size(183, 16);
 			this.Label3.TabIndex = 15;
 			this.Label3.Text = "- ปิดโปรแกรม drugstorerx ก่อนด้วย";
-			this.txtCSVFilePath.Location = new Point(13, 84);
-			this.txtCSVFilePath.Margin = new Padding(4, 4, 4, 4);
-			this.txtCSVFilePath.Multiline = true;
-			this.txtCSVFilePath.Name = "txtCSVFilePath";
-			this.txtCSVFilePath.Size = new Size(292, 59);
-			this.txtCSVFilePath.TabIndex = 14;
-			this.txtCSVFilePath.Text = "กดปุ่มขวาเพื่อเลือกฐานข้อมูล valdatiaxp ปกติจะอยู่ที่ c:\\program files\\pharcarexp\\DB\\xxx.mdf";
+			this.txtDbFilePath.Location = new Point(13, 84);
+			this.txtDbFilePath.Margin = new Padding(4, 4, 4, 4);
+			this.txtDbFilePath.Multiline = true;
+			this.txtDbFilePath.Name = "txtDbFilePath";
+			this.txtDbFilePath.Size = new Size(292, 59);
+			this.txtDbFilePath.TabIndex = 14;
+			this.txtDbFilePath.Text = "กดปุ่มขวาเพื่อเลือกฐานข้อมูล valdatiaxp ปกติจะอยู่ที่ c:\\program files\\pharcarexp\\DB\\xxx.mdf";
 			this.btnOpenFileDlg.ImeMode = ImeMode.NoControl;
 			this.btnOpenFileDlg.Location = new Point(315, 82);
 			this.btnOpenFileDlg.Margin = new Padding(4, 4, 4, 4);
@@ -678,7 +678,7 @@ namespace GarbeRex
 			this.BackColor = Color.PaleGreen;
 			this.ClientSize = new Size(379, 262);
 			this.Controls.Add(this.Label3);
-			this.Controls.Add(this.txtCSVFilePath);
+			this.Controls.Add(this.txtDbFilePath);
 			this.Controls.Add(this.btnOpenFileDlg);
 			this.Controls.Add(this.Label2);
 			this.Controls.Add(this.Label1);

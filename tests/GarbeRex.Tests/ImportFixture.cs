@@ -88,7 +88,7 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 		{
 			GarbeRex form = new GarbeRex();
 			form.Show();
-			form.txtCSVFilePath.Text = path;
+			form.txtDbFilePath.Text = path;
 			form.btImport.PerformClick();
 			return form;
 		}
