@@ -63,8 +63,7 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 			start.RedirectStandardOutput = true;
 			this.server = Process.Start(start);
 			this.server.StandardOutput.ReadLine();
-			EventHandler idle = null;
-			idle = delegate
+			Application.Idle += delegate
 			{
 				foreach (Form form in Application.OpenForms)
 				{
@@ -79,7 +78,6 @@ INSERT INTO Unit VALUES ('tablet'), ('bottle of one hundred tablets');";
 					}
 				}
 			};
-			Application.Idle += idle;
 			this.Form = this.Import(this.SourcePath);
 			this.Import(Path.Combine(folder, "missing.mdb"));
 		}
